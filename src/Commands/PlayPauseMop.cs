@@ -35,14 +35,14 @@ internal sealed class PlayPauseMop : MediaSessionOp
             {
                 // A null session list is treated as empty, so the pause-others step is skipped
                 // rather than throwing.
-                foreach (var m in manager.GetSessions() ?? Array.Empty<GlobalSystemMediaTransportControlsSession>())
+                foreach (var otherSession in manager.GetSessions() ?? Array.Empty<GlobalSystemMediaTransportControlsSession>())
                 {
-                    var otherPlaybackInfo = m.GetPlaybackInfo();
+                    var otherPlaybackInfo = otherSession.GetPlaybackInfo();
                     if (otherPlaybackInfo.PlaybackStatus == GlobalSystemMediaTransportControlsSessionPlaybackStatus.Playing)
                     {
                         // The pause result is ignored; a session that refuses to pause does not
                         // stop the selected one from playing.
-                        await m.TryPauseAsync();
+                        await otherSession.TryPauseAsync();
                     }
                 }
             }
